@@ -1,0 +1,24 @@
+using System;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Web.UI.HtmlControls;
+
+namespace HelpDesk
+{
+    public partial class WebForm110 : System.Web.UI.Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            
+            //
+            // Vypise chybu
+            //
+            Page.Title = 
+                publics.MailPrefix 
+                + " - chyba";
+        }
+    }
+}

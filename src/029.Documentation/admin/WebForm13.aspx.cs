@@ -1,0 +1,130 @@
+using System;
+using System.Configuration;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Web.UI.HtmlControls;
+using System.DirectoryServices;
+using System.Data.SqlClient;
+
+namespace HelpDesk.admin
+{
+    public partial class WebForm13 : System.Web.UI.Page
+    {
+        public string chyba = "";
+
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            Page.Title = 
+                publics.MailPrefix 
+                + " - správa administrátorů";
+        }
+        //
+        // pomocné proměnné
+        //
+        
+        private static string sMail = "";
+        private static string sDisplayName = "";
+        protected void btnCheck_Click(object sender, EventArgs e)
+        {
+            //
+            // VYCISTENI OBSAHU PRO POLOZKY
+            //
+            lbNames.Items.Clear();
+
+            //
+            // Nahrazení zadáných znaků do proměnných
+            //
+            string user = Page.User.Identity.Name;
+            string userdomain = "";
+            userdomain = user.Substring(0, user.IndexOf('\\'));
+
+            //
+            // NALEZENI PRISLUSNYCH UDAJU
+            //
+            if (userdomain != Environment.MachineName)
+            {
+
+                DirectoryEntry entry = new DirectoryEntry("LDAP://" + userdomain);
+                DirectorySearcher mySearcher = new DirectorySearcher();
+
+                mySearcher.SearchRoot = entry;
+                mySearcher.Filter = "(&(objectClass=user)(SAMAccountName=*" + publics.EscapeLdapFilter(txtNames.Text) + "*))";
+                mySearcher.SearchScope = SearchScope.Subtree;
+                mySearcher.PropertiesToLoad.Add("DisplayName");
+                mySearcher.PropertiesToLoad.Add("mail");
+
+                mySearcher.Sort = new SortOption("sn", System.DirectoryServices.SortDirection.Ascending);
+                try
+                {
+                    SearchResultCollection resultCol = mySearcher.FindAll();
+
+                    foreach (SearchResult resEnt in resultCol)
+                    {
+                        foreach (string propertyName in resEnt.Properties.PropertyNames)
+                        {
+                            foreach (string property in resEnt.Properties[propertyName])
+                            {
+                                if (propertyName == "displayname")
+                                    sDisplayName = property;
+                                if (propertyName == "mail")
+                                {
+                                    if (property.Length > 0)
+                                    {
+                                        sMail = property;
+                                    }
+                                    else
+                                    {
+                                        sMail = "žádný e-mail";
+                                    }
+                                }
+                            }
+                        }
+
+                        lbNames.Items.Add(sDisplayName + " - " + sMail);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    Literal1.Text += "Došlo k chybě: " + ex.Message.ToString();
+                }
+            }
+            btnSend.Enabled = false;
+        }
+        protected void lbNames_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            string selectOON = lbNames.SelectedItem.ToString();
+            string aLoginName = selectOON.Substring(0, selectOON.IndexOf(" - "));
+            string userMail = selectOON.Substring(selectOON.LastIndexOf(" - ") + 3);
+            sMail = userMail;
+            if (userMail != "žádný e-mail") { btnSend.Enabled = true; }
+            else { btnSend.Enabled = false; }
+            txtAddress.Text = aLoginName;
+        }
+        protected void btnSend_Click(object sender, EventArgs e)
+        {
+            //
+            // ULOZENI PRIJEMCE
+            //
+            SqlConnection incueConn = new SqlConnection(
+                    ConfigurationManager.ConnectionStrings["HelpDesk"].ConnectionString);
+            SqlCommand incueCmd = new SqlCommand(
+                  "INSERT INTO hd_recipients (incidentid, recipient)"
+                + "VALUES (0, @recipient)", incueConn);
+            incueCmd.Parameters.AddWithValue("@recipient", sMail);
+            try
+            {
+                incueConn.Open();
+                incueCmd.ExecuteNonQuery();
+                incueConn.Close();
+                Literal1.Text = "Hotovo";
+            }
+            catch
+            {
+                chyba = chyba + "Chyba 103<br />";
+            }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace HelpDesk
+{
+    public partial class attachement
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}

@@ -1,0 +1,121 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Text;
+using System.Text.RegularExpressions;
+
+namespace HelpDesk.Tests
+{
+    // Talks to the started site as a browser would: signs in, follows redirects, posts the page's form back.
+    public sealed class Browser
+    {
+        static readonly Uri Site = new Uri("http://127.0.0.1:8080/");
+        readonly HttpClient http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
+        public HttpStatusCode Status;
+        public Uri Url;
+        public string Html;
+
+        public Browser(string user)
+        {
+            if (user != null)
+            {
+                http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes(user + ":x")));
+            }
+        }
+
+        public Browser Get(string path) => Send(HttpMethod.Get, new Uri(Site, path), null);
+
+        // Posts the form with its current values, the changed fields and the button (or an AutoPostBack control).
+        public Browser Submit(string control, Dictionary<string, string> fields = null, string file = null, byte[] fileData = null)
+        {
+            var values = FormValues();
+            foreach (var field in fields ?? new Dictionary<string, string>()) { values[Name(field.Key)] = field.Value; }
+            string name = Name(control);
+            string tag = Regex.Match(Html, "<(input|select|textarea)[^>]*name=\"" + Regex.Escape(name) + "\"[^>]*>").Value;
+            if (tag.StartsWith("<input") && Attr(tag, "type") == "submit") { values[name] = WebUtility.HtmlDecode(Attr(tag, "value")); }
+            else { values["__EVENTTARGET"] = name; }
+            var action = Regex.Match(tag, "WebForm_PostBackOptions\\(&quot;[^&]*&quot;, &quot;[^&]*&quot;, \\w+, &quot;[^&]*&quot;, &quot;([^&]+)&quot;");
+            Uri target = new Uri(Url, WebUtility.HtmlDecode(action.Success ? action.Groups[1].Value : Attr(Regex.Match(Html, "<form[^>]*>").Value, "action")));
+            HttpContent content;
+            if (file == null)
+            {
+                content = new FormUrlEncodedContent(values);
+            }
+            else
+            {
+                var multipart = new MultipartFormDataContent();
+                foreach (var value in values) { multipart.Add(new StringContent(value.Value), value.Key); }
+                var data = new ByteArrayContent(fileData);
+                data.Headers.ContentType = new MediaTypeHeaderValue("application/octet-stream");
+                multipart.Add(data, Name(file), "file" + fileData.Length + ".bin");
+                content = multipart;
+            }
+            return Send(HttpMethod.Post, target, content);
+        }
+
+        Browser Send(HttpMethod method, Uri url, HttpContent content)
+        {
+            for (int i = 0; i < 5; i++)
+            {
+                var response = http.SendAsync(new HttpRequestMessage(method, url) { Content = content }).Result;
+                Status = response.StatusCode;
+                Url = url;
+                Html = response.Content.ReadAsStringAsync().Result;
+                if ((int)Status < 300 || (int)Status > 399) { break; }
+                url = new Uri(Site, new Uri(url, response.Headers.Location).PathAndQuery);
+                method = HttpMethod.Get;
+                content = null;
+            }
+            return this;
+        }
+
+        // The full name of a control, from its ID ("txtSubject" -> "ctl00$cphMain$txtSubject").
+        public string Name(string id)
+        {
+            var match = Regex.Match(Html, "name=\"([^\"]*\\$" + Regex.Escape(id) + "|" + Regex.Escape(id) + ")\"");
+            return match.Success ? match.Groups[1].Value : id;
+        }
+
+        Dictionary<string, string> FormValues()
+        {
+            var values = new Dictionary<string, string>();
+            foreach (Match input in Regex.Matches(Html, "<input[^>]*>"))
+            {
+                string tag = input.Value, type = Attr(tag, "type"), name = Attr(tag, "name");
+                if (name == null || type == "submit" || type == "file" || tag.Contains("disabled=")) { continue; }
+                if ((type == "checkbox" || type == "radio") && !tag.Contains("checked")) { continue; }
+                values[name] = WebUtility.HtmlDecode(Attr(tag, "value") ?? (type == "checkbox" ? "on" : ""));
+            }
+            foreach (Match select in Regex.Matches(Html, "<select[^>]*name=\"([^\"]*)\"[^>]*>(.*?)</select>", RegexOptions.Singleline))
+            {
+                var option = Regex.Match(select.Groups[2].Value, "<option[^>]*selected[^>]*value=\"([^\"]*)\"");
+                if (!option.Success && !select.Value.Contains("size=")) { option = Regex.Match(select.Groups[2].Value, "<option[^>]*value=\"([^\"]*)\""); }
+                if (option.Success) { values[select.Groups[1].Value] = WebUtility.HtmlDecode(option.Groups[1].Value); }
+            }
+            foreach (Match area in Regex.Matches(Html, "<textarea[^>]*name=\"([^\"]*)\"[^>]*>(.*?)</textarea>", RegexOptions.Singleline))
+            {
+                values[area.Groups[1].Value] = WebUtility.HtmlDecode(area.Groups[2].Value.TrimStart('\r', '\n'));
+            }
+            return values;
+        }
+
+        static string Attr(string tag, string name)
+        {
+            var match = Regex.Match(tag, "\\s" + name + "=\"([^\"]*)\"");
+            return match.Success ? match.Groups[1].Value : null;
+        }
+
+        // The mails that the SMTP stand-in has written into the test run's Maildir.
+        public static IEnumerable<string> Mails()
+        {
+            string dir = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "start.sh"))) { dir = Path.GetDirectoryName(dir); }
+            string maildir = Path.Combine(dir, "var", "test", "mail", "new");
+            return Directory.Exists(maildir) ? Directory.GetFiles(maildir).Select(File.ReadAllText) : Enumerable.Empty<string>();
+        }
+    }
+}

@@ -56,7 +56,6 @@ namespace HelpDesk.admin
                 mySearcher.PropertiesToLoad.Add("DisplayName");
                 mySearcher.PropertiesToLoad.Add("mail");
 
-                mySearcher.Sort = new SortOption("sn", System.DirectoryServices.SortDirection.Ascending);
                 try
                 {
                     SearchResultCollection resultCol = mySearcher.FindAll();

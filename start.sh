@@ -91,7 +91,7 @@ wait_port 8080
 echo "HelpDesk runs at http://127.0.0.1:8080/ (run state in $var)"
 
 if [ "$mode" = test ]; then
-    dotnet test tests/HelpDesk.Tests -nologo
+    HELPDESK_VAR=$var dotnet test tests/HelpDesk.Tests -nologo
 else
     wait
 fi

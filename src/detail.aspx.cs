@@ -59,7 +59,7 @@ namespace HelpDesk
             }
 
             btnComment.PostBackUrl = "~/comment.aspx?ID=" + incidentid;
-            btnSend.PostBackUrl = "~/sendlink.aspx?ID=" + incidentid;
+            btnSend.PostBackUrl = "~/incident.aspx?ID=" + incidentid;
             Literal1.Text = "";
 
             dsHistory.SelectParameters.Add("akceid", ConfigurationManager.AppSettings["HdActionID"].ToString());
@@ -84,7 +84,10 @@ namespace HelpDesk
             // pokud ano, v daném požadavku je přihlášený uživatel registrován jako min. jeden z příjemců
             SqlCommand SQLcmd4 = new SqlCommand("SELECT COUNT (*) FROM hd_recipients WHERE incidentid=@incidentid AND recipient=@recipient", SQLcon2);
             SQLcmd4.Parameters.AddWithValue("@incidentid", incidentid);
-            SQLcmd4.Parameters.AddWithValue("@recipient", Page.User.Identity.Name);
+            // příjemci jsou zapsáni e-mailem (btnInfo_Click), proto se hledá e-mail přihlášeného uživatele
+            string adUser = Page.User.Identity.Name;
+            SearchResult adEntry = new DirectorySearcher(new DirectoryEntry("LDAP://" + adUser.Substring(0, adUser.IndexOf('\\'))), "(&(objectClass=user)(SAMAccountName=" + adUser.Substring(adUser.LastIndexOf('\\') + 1) + "))").FindOne();
+            SQLcmd4.Parameters.AddWithValue("@recipient", adEntry != null && adEntry.Properties["mail"].Count > 0 ? adEntry.Properties["mail"][0] : adUser);
             // zjištění aktuálního řešitele požadavku
             SqlCommand SQLcmd5 = new SqlCommand("SELECT resitel FROM hd_incidents WHERE id=@incidentid", SQLcon2);
             SQLcmd5.Parameters.AddWithValue("@incidentid", incidentid);

@@ -18,6 +18,8 @@ namespace HelpDesk.Tests
         public HttpStatusCode Status;
         public Uri Url;
         public string Html;
+        public HttpContentHeaders ContentHeaders;
+        public string Text => WebUtility.HtmlDecode(Html);
 
         public Browser(string user)
         {
@@ -33,12 +35,15 @@ namespace HelpDesk.Tests
         public Browser Submit(string control, Dictionary<string, string> fields = null, string file = null, byte[] fileData = null)
         {
             var values = FormValues();
-            foreach (var field in fields ?? new Dictionary<string, string>()) { values[Name(field.Key)] = field.Value; }
+            foreach (var field in fields ?? new Dictionary<string, string>())
+            {
+                if (field.Value == null) { values.Remove(Name(field.Key)); } else { values[Name(field.Key)] = field.Value; }
+            }
             string name = Name(control);
             string tag = Regex.Match(Html, "<(input|select|textarea)[^>]*name=\"" + Regex.Escape(name) + "\"[^>]*>").Value;
             if (tag.StartsWith("<input") && Attr(tag, "type") == "submit") { values[name] = WebUtility.HtmlDecode(Attr(tag, "value")); }
             else { values["__EVENTTARGET"] = name; }
-            var action = Regex.Match(tag, "WebForm_PostBackOptions\\(&quot;[^&]*&quot;, &quot;[^&]*&quot;, \\w+, &quot;[^&]*&quot;, &quot;([^&]+)&quot;");
+            var action = Regex.Match(tag, "WebForm_DoPostback\\(&quot;[^&]*&quot;,&quot;[^&]*&quot;,&quot;([^&]+)&quot;");
             Uri target = new Uri(Url, WebUtility.HtmlDecode(action.Success ? action.Groups[1].Value : Attr(Regex.Match(Html, "<form[^>]*>").Value, "action")));
             HttpContent content;
             if (file == null)
@@ -51,7 +56,9 @@ namespace HelpDesk.Tests
                 foreach (var value in values) { multipart.Add(new StringContent(value.Value), value.Key); }
                 var data = new ByteArrayContent(fileData);
                 data.Headers.ContentType = new MediaTypeHeaderValue("application/octet-stream");
-                multipart.Add(data, Name(file), "file" + fileData.Length + ".bin");
+                string fileName = fileData.Length > 0 ? "soubor" + fileData.Length + ".txt" : "";
+                data.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "\"" + Name(file) + "\"", FileName = "\"" + fileName + "\"" };
+                multipart.Add(data);
                 content = multipart;
             }
             return Send(HttpMethod.Post, target, content);
@@ -65,6 +72,7 @@ namespace HelpDesk.Tests
                 Status = response.StatusCode;
                 Url = url;
                 Html = response.Content.ReadAsStringAsync().Result;
+                ContentHeaders = response.Content.Headers;
                 if ((int)Status < 300 || (int)Status > 399) { break; }
                 url = new Uri(Site, new Uri(url, response.Headers.Location).PathAndQuery);
                 method = HttpMethod.Get;
@@ -73,10 +81,10 @@ namespace HelpDesk.Tests
             return this;
         }
 
-        // The full name of a control, from its ID ("txtSubject" -> "ctl00$cphMain$txtSubject").
+        // The full name of a control, from its ID ("txtSubject" -> "ctl00$cphMain$txtSubject"), as its form field or postback names it.
         public string Name(string id)
         {
-            var match = Regex.Match(Html, "name=\"([^\"]*\\$" + Regex.Escape(id) + "|" + Regex.Escape(id) + ")\"");
+            var match = Regex.Match(Html, "(?:name=\"|__doPostBack\\((?:'|&#39;))([^\"'&]*\\$" + Regex.Escape(id) + "|" + Regex.Escape(id) + ")[\"'&]");
             return match.Success ? match.Groups[1].Value : id;
         }
 
@@ -109,13 +117,18 @@ namespace HelpDesk.Tests
             return match.Success ? match.Groups[1].Value : null;
         }
 
-        // The mails that the SMTP stand-in has written into the test run's Maildir.
-        public static IEnumerable<string> Mails()
+        // The mails that the SMTP stand-in has written into the run's Maildir: headers and decoded body.
+        public static List<string> Mails()
         {
-            string dir = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(dir, "start.sh"))) { dir = Path.GetDirectoryName(dir); }
-            string maildir = Path.Combine(dir, "var", "test", "mail", "new");
-            return Directory.Exists(maildir) ? Directory.GetFiles(maildir).Select(File.ReadAllText) : Enumerable.Empty<string>();
+            string maildir = Path.Combine(Environment.GetEnvironmentVariable("HELPDESK_VAR"), "mail", "new");
+            var mails = new List<string>();
+            foreach (string file in Directory.Exists(maildir) ? Directory.GetFiles(maildir) : new string[0])
+            {
+                string[] parts = File.ReadAllText(file).Replace("\r", "").Split("\n\n", 2);
+                bool base64 = parts[0].Contains("Content-Transfer-Encoding: base64");
+                mails.Add(parts[0] + "\n\n" + (base64 ? Encoding.UTF8.GetString(Convert.FromBase64String(parts[1])) : parts[1]));
+            }
+            return mails;
         }
     }
 }

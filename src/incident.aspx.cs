@@ -171,8 +171,6 @@ namespace HelpDesk
                 mySearcher.PropertiesToLoad.Add("DisplayName");
                 mySearcher.PropertiesToLoad.Add("mail");
 
-                mySearcher.Sort = new SortOption("sn", System.DirectoryServices.SortDirection.Ascending);
-
                 try
                 {
                     SearchResultCollection resultCol = mySearcher.FindAll();

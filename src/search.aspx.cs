@@ -19,17 +19,21 @@ namespace HelpDesk
 
             string tables = "";
             string tmp = "";
+            string where = "";
 
             if (chbInc.Checked)
             {
                 tables += "hd_incidents";
                 tmp = ", ";
+                where = "(subject LIKE @text OR msg LIKE @text)";
             }
             if (chbComments.Checked)
             {
                 tables += tmp + "hd_comments";
+                where = (where.Length > 0 ? "hd_comments.incidentid=hd_incidents.id AND (" + where + " OR " : "(") + "comment LIKE @text)";
             }
-            SqlCommand cmd = new SqlCommand("SELECT * FROM " + tmp + "WHERE ", connect);
+            SqlCommand cmd = new SqlCommand("SELECT * FROM " + tables + " WHERE " + where, connect);
+            cmd.Parameters.AddWithValue("@text", "%" + txtString.Text + "%");
             SqlDataReader reader = cmd.ExecuteReader();
 
             while (reader.Read())
@@ -38,6 +42,11 @@ namespace HelpDesk
             }
 
             reader.Close();
+        }
+
+        protected void btnId_Click(object sender, EventArgs e)
+        {
+            Response.Redirect("~/detail.aspx?ID=" + txtId.Text);
         }
     }
 }

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="attachement.aspx.cs" Inherits="HelpDesk.attachement" %>

@@ -1,0 +1,103 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace HelpDesk.Tests
+{
+    public class CommentTests
+    {
+        const string Jan = "localhost\\jan";
+
+        static Dictionary<string, string> Comment(string text) => new Dictionary<string, string> { ["txtComment"] = text };
+
+        static Browser CommentPage(int id) => new Browser(Jan).Get("/detail.aspx?ID=" + id).Submit("btnComment");
+
+        [Fact]
+        public void CommentsWithAttachmentsAreStoredListedDownloadedAndMailed()
+        {
+            int id = RequestTests.Report(Jan, "Komentáře");
+            byte[] file = Encoding.ASCII.GetBytes(string.Concat(Enumerable.Repeat("Protokol z tiskarny. ", 600)));
+            var page = CommentPage(id);
+            Assert.Equal("/comment.aspx?ID=" + id, page.Url.PathAndQuery);
+            page.Submit("btnAkce", Comment("První komentář"), "soubor", file);
+            Assert.DoesNotContain("chyb", page.Text);
+            CommentPage(id).Submit("btnAkce", Comment("Druhý komentář"), "soubor", Encoding.ASCII.GetBytes("kratky soubor"));
+
+            var detail = new Browser(Jan).Get("/detail.aspx?ID=" + id);
+            Assert.Contains("První komentář", detail.Text);
+            Assert.Contains("localhost\\jan: Přidání komentáře", detail.Text);
+            Assert.Contains(Browser.Mails(), mail => mail.Contains("jan@example.org") && mail.Contains("přidal komentář k požadavku č. " + id + " ") && mail.Contains("Druhý komentář"));
+
+            var list = new Browser(Jan).Get("/new.aspx?ID=" + id);
+            Assert.Contains("První komentář", list.Text);
+            Assert.Contains("href=\"detail.aspx?id=" + id + "\"", list.Html);
+            var links = Regex.Matches(list.Html, "href=\"(attachement.aspx\\?id=\\d+)\">([^<]*)<").ToList();
+            Assert.Equal(new[] { "soubor" + file.Length + ".txt", "soubor13.txt" }, links.Select(link => link.Groups[2].Value));
+            Assert.Contains("Druhý komentář", list.Submit("DetailsView1", new Dictionary<string, string> { ["__EVENTARGUMENT"] = "Page$2" }).Text);
+
+            var download = new Browser(Jan).Get("/" + links[0].Groups[1].Value);
+            Assert.Equal(Encoding.ASCII.GetString(file), download.Html);
+            Assert.Equal("soubor" + file.Length + ".txt", download.ContentHeaders.ContentDisposition.FileName);
+        }
+
+        [Fact]
+        public void MissingOrOversizedFileIsRefusedButTheCommentStays()
+        {
+            int id = RequestTests.Report(Jan, "Velikost");
+            Assert.Contains("Velikost souboru není v povoleném rozsahu.", CommentPage(id).Submit("btnAkce", Comment("Bez souboru"), "soubor", new byte[0]).Text);
+            Assert.Contains("Velikost souboru není v povoleném rozsahu.", CommentPage(id).Submit("btnAkce", Comment("Velký soubor"), "soubor", new byte[1048577]).Text);
+            var list = new Browser(Jan).Get("/new.aspx?ID=" + id);
+            Assert.DoesNotContain("attachement.aspx", list.Html);
+            Assert.Contains("Bez souboru", new Browser(Jan).Get("/detail.aspx?ID=" + id).Text);
+        }
+
+        [Fact]
+        public void LinkIsSentToAUserFoundInTheDirectory()
+        {
+            int id = RequestTests.Report(Jan, "Odkaz kolegovi");
+            var page = new Browser(Jan).Get("/detail.aspx?ID=" + id).Submit("btnSend").Submit("btnCheck", new Dictionary<string, string> { ["txtNames"] = "nikdo" });
+            Assert.DoesNotContain("<option", page.Html);
+            page.Submit("btnCheck", new Dictionary<string, string> { ["txtNames"] = "pet" });
+            Assert.Contains("disabled", Regex.Match(page.Html, "<input[^>]*btnSend[^>]*>").Value);
+            page.Submit("lbNames", new Dictionary<string, string> { ["lbNames"] = "Petr Dvořák - petr@example.org" });
+            Assert.DoesNotContain("disabled", Regex.Match(page.Html, "<input[^>]*btnSend[^>]*>").Value);
+            page.Submit("btnSend", Comment("Podívej se prosím."));
+            Assert.Contains("Hotovo", page.Text);
+            Assert.Contains(Browser.Mails(), mail => mail.Contains("X-RcptTo: petr@example.org") && mail.Contains("detail.aspx?ID=" + id + "\"") && WebUtility.HtmlDecode(mail).Contains("Podívej se prosím."));
+            Assert.Contains("localhost\\jan: Odeslání odkazu na požadavek", new Browser(Jan).Get("/detail.aspx?ID=" + id).Text);
+        }
+
+        [Fact]
+        public void SearchFindsRequestsAndCommentsByTextAndOpensAnId()
+        {
+            int id = RequestTests.Report(Jan, "Zaseklý papír " + System.Guid.NewGuid().ToString("N").Substring(0, 6));
+            CommentPage(id).Submit("btnAkce", Comment("Vyměněn válec"), "soubor", new byte[0]);
+            string subject = Regex.Match(new Browser(Jan).Get("/detail.aspx?ID=" + id).Text, "Zaseklý papír \\w+").Value;
+
+            var search = new Browser(Jan).Get("/search.aspx").Submit("btnSearch", new Dictionary<string, string> { ["txtString"] = subject });
+            Assert.Contains(subject + "<br />", search.Text);
+            search = new Browser(Jan).Get("/search.aspx").Submit("btnSearch", new Dictionary<string, string> { ["txtString"] = "válec", ["chbInc"] = null, ["chbComments"] = "on" });
+            Assert.Contains("Vyměněn válec<br />", search.Text);
+            search = new Browser(Jan).Get("/search.aspx").Submit("btnSearch", new Dictionary<string, string> { ["txtString"] = "válec", ["chbComments"] = "on" });
+            Assert.Contains(subject + "<br />", search.Text);
+            search = new Browser(Jan).Get("/search.aspx").Submit("btnSearch", new Dictionary<string, string> { ["txtString"] = "nic takového" });
+            Assert.DoesNotContain("<br />\r\n", search.Html.Substring(search.Html.LastIndexOf("btnSearch")));
+
+            Assert.Equal("/detail.aspx?ID=" + id, new Browser(Jan).Get("/search.aspx").Submit("btnId", new Dictionary<string, string> { ["txtId"] = id.ToString() }).Url.PathAndQuery);
+        }
+
+        [Fact]
+        public void HelpAndErrorPagesAreShown()
+        {
+            Assert.Contains("<h1>Nápověda</h1>", new Browser(Jan).Get("/help.aspx").Text);
+            Assert.Contains("Stránka nebyla nalezena.", new Browser(Jan).Get("/neni.aspx").Text);
+            Assert.Contains("Přístup k této stránce je zakázán.", new Browser(Jan).Get("/Web.config").Text);
+            var failed = new Browser(Jan).Get("/search.aspx").Submit("btnSearch", new Dictionary<string, string> { ["txtString"] = "x", ["chbInc"] = null });
+            Assert.Equal("/WebForm110.aspx", failed.Url.AbsolutePath);
+            Assert.Contains("došlo k chybě", failed.Text);
+        }
+    }
+}

@@ -31,6 +31,14 @@ namespace HelpDesk.Tests
 
         public Browser Get(string path) => Send(HttpMethod.Get, new Uri(Site, path), null);
 
+        // The fields to change in a post, as ID and value pairs; a null value leaves the field out.
+        public static Dictionary<string, string> Fields(params string[] pairs)
+        {
+            var fields = new Dictionary<string, string>();
+            for (int i = 0; i < pairs.Length; i += 2) { fields[pairs[i]] = pairs[i + 1]; }
+            return fields;
+        }
+
         // Posts the form with its current values, the changed fields and the button (or an AutoPostBack control).
         public Browser Submit(string control, Dictionary<string, string> fields = null, string file = null, byte[] fileData = null)
         {

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Text;
@@ -11,8 +10,6 @@ namespace HelpDesk.Tests
     {
         const string Jan = "localhost\\jan";
 
-        static Dictionary<string, string> Comment(string text) => new Dictionary<string, string> { ["txtComment"] = text };
-
         static Browser CommentPage(int id) => new Browser(Jan).Get("/detail.aspx?ID=" + id).Submit("btnComment");
 
         [Fact]
@@ -22,9 +19,9 @@ namespace HelpDesk.Tests
             byte[] file = Encoding.ASCII.GetBytes(string.Concat(Enumerable.Repeat("Protokol z tiskarny. ", 600)));
             var page = CommentPage(id);
             Assert.Equal("/comment.aspx?ID=" + id, page.Url.PathAndQuery);
-            page.Submit("btnAkce", Comment("První komentář"), "soubor", file);
+            page.Submit("btnAkce", Browser.Fields("txtComment", "První komentář"), "soubor", file);
             Assert.DoesNotContain("chyb", page.Text);
-            CommentPage(id).Submit("btnAkce", Comment("Druhý komentář"), "soubor", Encoding.ASCII.GetBytes("kratky soubor"));
+            CommentPage(id).Submit("btnAkce", Browser.Fields("txtComment", "Druhý komentář"), "soubor", Encoding.ASCII.GetBytes("kratky soubor"));
 
             var detail = new Browser(Jan).Get("/detail.aspx?ID=" + id);
             Assert.Contains("První komentář", detail.Text);
@@ -36,7 +33,7 @@ namespace HelpDesk.Tests
             Assert.Contains("href=\"detail.aspx?id=" + id + "\"", list.Html);
             var links = Regex.Matches(list.Html, "href=\"(attachement.aspx\\?id=\\d+)\">([^<]*)<").ToList();
             Assert.Equal(new[] { "soubor" + file.Length + ".txt", "soubor13.txt" }, links.Select(link => link.Groups[2].Value));
-            Assert.Contains("Druhý komentář", list.Submit("DetailsView1", new Dictionary<string, string> { ["__EVENTARGUMENT"] = "Page$2" }).Text);
+            Assert.Contains("Druhý komentář", list.Submit("DetailsView1", Browser.Fields("__EVENTARGUMENT", "Page$2")).Text);
 
             var download = new Browser(Jan).Get("/" + links[0].Groups[1].Value);
             Assert.Equal(Encoding.ASCII.GetString(file), download.Html);
@@ -47,8 +44,8 @@ namespace HelpDesk.Tests
         public void MissingOrOversizedFileIsRefusedButTheCommentStays()
         {
             int id = RequestTests.Report(Jan, "Velikost");
-            Assert.Contains("Velikost souboru není v povoleném rozsahu.", CommentPage(id).Submit("btnAkce", Comment("Bez souboru"), "soubor", new byte[0]).Text);
-            Assert.Contains("Velikost souboru není v povoleném rozsahu.", CommentPage(id).Submit("btnAkce", Comment("Velký soubor"), "soubor", new byte[1048577]).Text);
+            Assert.Contains("Velikost souboru není v povoleném rozsahu.", CommentPage(id).Submit("btnAkce", Browser.Fields("txtComment", "Bez souboru"), "soubor", new byte[0]).Text);
+            Assert.Contains("Velikost souboru není v povoleném rozsahu.", CommentPage(id).Submit("btnAkce", Browser.Fields("txtComment", "Velký soubor"), "soubor", new byte[1048577]).Text);
             var list = new Browser(Jan).Get("/new.aspx?ID=" + id);
             Assert.DoesNotContain("attachement.aspx", list.Html);
             Assert.Contains("Bez souboru", new Browser(Jan).Get("/detail.aspx?ID=" + id).Text);
@@ -58,13 +55,13 @@ namespace HelpDesk.Tests
         public void LinkIsSentToAUserFoundInTheDirectory()
         {
             int id = RequestTests.Report(Jan, "Odkaz kolegovi");
-            var page = new Browser(Jan).Get("/detail.aspx?ID=" + id).Submit("btnSend").Submit("btnCheck", new Dictionary<string, string> { ["txtNames"] = "nikdo" });
+            var page = new Browser(Jan).Get("/detail.aspx?ID=" + id).Submit("btnSend").Submit("btnCheck", Browser.Fields("txtNames", "nikdo"));
             Assert.DoesNotContain("<option", page.Html);
-            page.Submit("btnCheck", new Dictionary<string, string> { ["txtNames"] = "pet" });
+            page.Submit("btnCheck", Browser.Fields("txtNames", "pet"));
             Assert.Contains("disabled", Regex.Match(page.Html, "<input[^>]*btnSend[^>]*>").Value);
-            page.Submit("lbNames", new Dictionary<string, string> { ["lbNames"] = "Petr Dvořák - petr@example.org" });
+            page.Submit("lbNames", Browser.Fields("lbNames", "Petr Dvořák - petr@example.org"));
             Assert.DoesNotContain("disabled", Regex.Match(page.Html, "<input[^>]*btnSend[^>]*>").Value);
-            page.Submit("btnSend", Comment("Podívej se prosím."));
+            page.Submit("btnSend", Browser.Fields("txtComment", "Podívej se prosím."));
             Assert.Contains("Hotovo", page.Text);
             Assert.Contains(Browser.Mails(), mail => mail.Contains("X-RcptTo: petr@example.org") && mail.Contains("detail.aspx?ID=" + id + "\"") && WebUtility.HtmlDecode(mail).Contains("Podívej se prosím."));
             Assert.Contains("localhost\\jan: Odeslání odkazu na požadavek", new Browser(Jan).Get("/detail.aspx?ID=" + id).Text);
@@ -74,19 +71,19 @@ namespace HelpDesk.Tests
         public void SearchFindsRequestsAndCommentsByTextAndOpensAnId()
         {
             int id = RequestTests.Report(Jan, "Zaseklý papír " + System.Guid.NewGuid().ToString("N").Substring(0, 6));
-            CommentPage(id).Submit("btnAkce", Comment("Vyměněn válec"), "soubor", new byte[0]);
+            CommentPage(id).Submit("btnAkce", Browser.Fields("txtComment", "Vyměněn válec"), "soubor", new byte[0]);
             string subject = Regex.Match(new Browser(Jan).Get("/detail.aspx?ID=" + id).Text, "Zaseklý papír \\w+").Value;
 
-            var search = new Browser(Jan).Get("/search.aspx").Submit("btnSearch", new Dictionary<string, string> { ["txtString"] = subject });
+            var search = new Browser(Jan).Get("/search.aspx").Submit("btnSearch", Browser.Fields("txtString", subject));
             Assert.Contains(subject + "<br />", search.Text);
-            search = new Browser(Jan).Get("/search.aspx").Submit("btnSearch", new Dictionary<string, string> { ["txtString"] = "válec", ["chbInc"] = null, ["chbComments"] = "on" });
+            search = new Browser(Jan).Get("/search.aspx").Submit("btnSearch", Browser.Fields("txtString", "válec", "chbInc", null, "chbComments", "on"));
             Assert.Contains("Vyměněn válec<br />", search.Text);
-            search = new Browser(Jan).Get("/search.aspx").Submit("btnSearch", new Dictionary<string, string> { ["txtString"] = "válec", ["chbComments"] = "on" });
+            search = new Browser(Jan).Get("/search.aspx").Submit("btnSearch", Browser.Fields("txtString", "válec", "chbComments", "on"));
             Assert.Contains(subject + "<br />", search.Text);
-            search = new Browser(Jan).Get("/search.aspx").Submit("btnSearch", new Dictionary<string, string> { ["txtString"] = "nic takového" });
+            search = new Browser(Jan).Get("/search.aspx").Submit("btnSearch", Browser.Fields("txtString", "nic takového"));
             Assert.DoesNotContain("<br />\r\n", search.Html.Substring(search.Html.LastIndexOf("btnSearch")));
 
-            Assert.Equal("/detail.aspx?ID=" + id, new Browser(Jan).Get("/search.aspx").Submit("btnId", new Dictionary<string, string> { ["txtId"] = id.ToString() }).Url.PathAndQuery);
+            Assert.Equal("/detail.aspx?ID=" + id, new Browser(Jan).Get("/search.aspx").Submit("btnId", Browser.Fields("txtId", id.ToString())).Url.PathAndQuery);
         }
 
         [Fact]
@@ -95,7 +92,7 @@ namespace HelpDesk.Tests
             Assert.Contains("<h1>Nápověda</h1>", new Browser(Jan).Get("/help.aspx").Text);
             Assert.Contains("Stránka nebyla nalezena.", new Browser(Jan).Get("/neni.aspx").Text);
             Assert.Contains("Přístup k této stránce je zakázán.", new Browser(Jan).Get("/Web.config").Text);
-            var failed = new Browser(Jan).Get("/search.aspx").Submit("btnSearch", new Dictionary<string, string> { ["txtString"] = "x", ["chbInc"] = null });
+            var failed = new Browser(Jan).Get("/search.aspx").Submit("btnSearch", Browser.Fields("txtString", "x", "chbInc", null));
             Assert.Equal("/WebForm110.aspx", failed.Url.AbsolutePath);
             Assert.Contains("došlo k chybě", failed.Text);
         }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -13,8 +12,8 @@ namespace HelpDesk.Tests
         internal static int Report(string user, string subject, string category = null, string priority = "rbPrioritaC")
         {
             var page = new Browser(user).Get("/main.aspx");
-            if (category != null) { page.Submit("ddlCat", new Dictionary<string, string> { ["ddlCat"] = category }); }
-            page.Submit("btnSend", new Dictionary<string, string> { ["txtSubject"] = subject, ["txtMessage"] = "Popis: " + subject, ["priorita"] = priority });
+            if (category != null) { page.Submit("ddlCat", Browser.Fields("ddlCat", category)); }
+            page.Submit("btnSend", Browser.Fields("txtSubject", subject, "txtMessage", "Popis: " + subject, "priorita", priority));
             return int.Parse(Regex.Match(page.Text, "pod ID (\\d+)").Groups[1].Value);
         }
 
@@ -53,7 +52,7 @@ namespace HelpDesk.Tests
             Assert.DoesNotContain("detail.aspx?ID=" + petrs + "\"", my.Html);
 
             Detail(Eva, petrs).Submit("btnGive");
-            Detail(Eva, petrs).Submit("btnGive", new Dictionary<string, string> { ["txtGive"] = Jan });
+            Detail(Eva, petrs).Submit("btnGive", Browser.Fields("txtGive", Jan));
             Assert.Contains("detail.aspx?ID=" + petrs + "\"", new Browser(Jan).Get("/myincidents.aspx").Html);
         }
 
@@ -93,8 +92,8 @@ namespace HelpDesk.Tests
             eva = Detail(Eva, id);
             Assert.Contains("<td>localhost\\eva</td>", eva.Text);
             Assert.True(Enabled(eva, "ddlPriority"));
-            eva.Submit("btnPriority", new Dictionary<string, string> { ["ddlPriority"] = "E" });
-            eva.Submit("btnGive", new Dictionary<string, string> { ["txtGive"] = Petr });
+            eva.Submit("btnPriority", Browser.Fields("ddlPriority", "E"));
+            eva.Submit("btnGive", Browser.Fields("txtGive", Petr));
 
             var detail = Detail(Jan, id);
             Assert.Contains("<td>E</td>", detail.Text);

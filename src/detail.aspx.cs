@@ -633,9 +633,9 @@ namespace HelpDesk
                 while (SQLreader9b.Read())
                 {
                     email.To.Add(new MailAddress(SQLreader9b.GetValue(0).ToString()));
-                    SmtpClient smtp = new SmtpClient();
-                    smtp.Send(email);
                 }
+                SmtpClient smtp = new SmtpClient();
+                smtp.Send(email);
                 SQLreader9b.Close();
                 SQLcon17.Close();
                 email.Dispose();

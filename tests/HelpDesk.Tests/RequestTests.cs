@@ -107,8 +107,22 @@ namespace HelpDesk.Tests
         [Fact]
         public void SubmitterClosesAndReopensWithHistoryAndMail()
         {
+            foreach (string recipient in new[] { "Eva Svobodová - eva@example.org", "Petr Dvořák - petr@example.org" })
+            {
+                new Browser(Eva).Get("/admin/WebForm13.aspx").Submit("btnCheck", Browser.Fields("txtNames", recipient.Split('@')[0].Split(' ').Last()))
+                    .Submit("lbNames", Browser.Fields("lbNames", recipient)).Submit("btnSend");
+            }
             int id = Report(Jan, "Uzavření");
+            // One mail per close or reopen, to the submitter and to every recipient of all requests.
+            void OneMailToAll(System.Collections.Generic.List<string> before, string action)
+            {
+                string mail = Assert.Single(Browser.Mails().Except(before));
+                Assert.Contains(action + " požadavek č. " + id + " ", mail);
+                Assert.Matches("X-RcptTo: jan@example.org, (.*, )?eva@example.org, (.*, )?petr@example.org", mail);
+            }
+            var mails = Browser.Mails();
             Detail(Jan, id).Submit("btnClose");
+            OneMailToAll(mails, "uzavřel");
 
             var closed = Detail(Jan, id);
             Assert.Contains("<td>Uzavřen</td>", closed.Text);
@@ -118,9 +132,10 @@ namespace HelpDesk.Tests
             Assert.False(Enabled(Detail(Petr, id), "btnInfo"));
             Assert.False(Enabled(Detail(Eva, id), "btnPriority"));
             Assert.Contains("Uzavření požadavku uživatelem", closed.Text);
-            Assert.Contains(Browser.Mails(), mail => mail.Contains("X-RcptTo: jan@example.org") && mail.Contains("uzavřel požadavek č. " + id + " "));
 
+            mails = Browser.Mails();
             closed.Submit("btnClose");
+            OneMailToAll(mails, "znovuotevřel");
             var reopened = Detail(Jan, id);
             Assert.Contains("<td>Znovuotevřen</td>", reopened.Text);
             Assert.Contains("Znovuotevření požadavku uživatelem", reopened.Text);

@@ -26,10 +26,13 @@ namespace HelpDesk
                     Response.BinaryWrite((Byte[])reader["attachment"]);
                     Response.End();
                 }
-                // close connection  
-                sc.Close();
             }
             catch { }
+            finally
+            {
+                // close connection
+                sc.Close();
+            }
         }
     }
 }

@@ -54,9 +54,11 @@ namespace HelpDesk
                     cid = Convert.ToInt32(cmd1.ExecuteScalar());
               
             }
-            catch
+            catch (Exception ex)
             {
                 mailsubject = "";
+                litError.Text = "Došlo k chybě (1050059): " + ex.Message + "<br />";
+                return;
             }
             finally
             {
@@ -173,7 +175,7 @@ namespace HelpDesk
             string m_text = "";
             if (txtComment.Text.Length > 0)
             {
-                m_text = txtComment.Text;
+                m_text = Server.HtmlEncode(txtComment.Text);
             }
 
             MailAddress mailfrom = new MailAddress(m_mail, m_name);

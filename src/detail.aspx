@@ -3,16 +3,16 @@
     <p><asp:Literal ID="Literal1" runat="server" /></p>
     <asp:DataList ID="DataList1" runat="server" DataSourceID="dsDetails">
         <ItemTemplate>
-            <h1>Požadavek č. <%# Eval("id") %>: <%# Eval("subject") %></h1>
+            <h1>Požadavek č. <%# Eval("id") %>: <%# Server.HtmlEncode(Eval("subject").ToString()) %></h1>
             <table>
                 <tr><td>Založen</td><td><%# Eval("established") %></td></tr>
                 <tr><td>Zadavatel</td><td><%# Eval("submitter") %></td></tr>
-                <tr><td>Kategorie</td><td><%# Eval("cat") %> / <%# Eval("subcat") %></td></tr>
+                <tr><td>Kategorie</td><td><%# Server.HtmlEncode(Eval("cat").ToString()) %> / <%# Server.HtmlEncode(Eval("subcat").ToString()) %></td></tr>
                 <tr><td>Priorita</td><td><%# Eval("priority") %></td></tr>
                 <tr><td>Stav</td><td><%# Eval("vstate") %></td></tr>
-                <tr><td>Řešitel</td><td><%# Eval("resitel") %></td></tr>
+                <tr><td>Řešitel</td><td><%# Server.HtmlEncode(Eval("resitel").ToString()) %></td></tr>
             </table>
-            <p><%# Eval("msg") %></p>
+            <p><%# Server.HtmlEncode(Eval("msg").ToString()) %></p>
         </ItemTemplate>
     </asp:DataList>
     <p>
@@ -36,11 +36,11 @@
     <h2>Komentáře</h2>
     <p><a href="new.aspx?ID=<%= incidentid %>">Komentáře a přílohy</a></p>
     <asp:DataList ID="dlComments" runat="server" DataSourceID="dsComments">
-        <ItemTemplate><b><%# Eval("name") %></b> (<%# Eval("cas") %>): <%# Eval("comment") %></ItemTemplate>
+        <ItemTemplate><b><%# Eval("name") %></b> (<%# Eval("cas") %>): <%# Server.HtmlEncode(Eval("comment").ToString()) %></ItemTemplate>
     </asp:DataList>
     <h2>Historie</h2>
     <asp:DataList ID="DataList2" runat="server" DataSourceID="dsHistory">
-        <ItemTemplate><%# Eval("cas") %> <%# Eval("name") %>: <%# Eval("akce") %></ItemTemplate>
+        <ItemTemplate><%# Eval("cas") %> <%# Eval("name") %>: <%# Server.HtmlEncode(Eval("akce").ToString()) %></ItemTemplate>
     </asp:DataList>
     <asp:SqlDataSource ID="dsDetails" runat="server" ConnectionString="<%$ ConnectionStrings:HelpDesk %>"
         SelectCommand="SELECT * FROM hd_incidents WHERE id=@id">

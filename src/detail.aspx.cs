@@ -86,7 +86,19 @@ namespace HelpDesk
             SQLcmd4.Parameters.AddWithValue("@incidentid", incidentid);
             // příjemci jsou zapsáni e-mailem (btnInfo_Click), proto se hledá e-mail přihlášeného uživatele
             string adUser = Page.User.Identity.Name;
-            SearchResult adEntry = new DirectorySearcher(new DirectoryEntry("LDAP://" + adUser.Substring(0, adUser.IndexOf('\\'))), "(&(objectClass=user)(SAMAccountName=" + adUser.Substring(adUser.LastIndexOf('\\') + 1) + "))").FindOne();
+            string adDomene = adUser.Substring(0, adUser.IndexOf('\\'));
+            SearchResult adEntry = null;
+            try
+            {
+                if (adDomene != System.Environment.MachineName)
+                {
+                    adEntry = new DirectorySearcher(new DirectoryEntry("LDAP://" + adDomene), "(&(objectClass=user)(SAMAccountName=" + adUser.Substring(adUser.LastIndexOf('\\') + 1) + "))").FindOne();
+                }
+            }
+            catch (Exception ex)
+            {
+                Literal1.Text = Literal1.Text + "Chyba (1040089): " + ex.Message + "<br />";
+            }
             SQLcmd4.Parameters.AddWithValue("@recipient", adEntry != null && adEntry.Properties["mail"].Count > 0 ? adEntry.Properties["mail"][0] : adUser);
             // zjištění aktuálního řešitele požadavku
             SqlCommand SQLcmd5 = new SqlCommand("SELECT resitel FROM hd_incidents WHERE id=@incidentid", SQLcon2);
@@ -413,14 +425,14 @@ namespace HelpDesk
                 Literal1.Text = Literal1.Text + "Došlo k chybě (1040453): " + ex.Message + "<br />";
             }
 
-            // získání mailu přihlášeného uživatele
+            // získání mailu řešitele, od kterého byl požadavek převzat nebo kterému byl předán
             string mail = "";
-            string adUser = Page.User.Identity.Name;
+            string adUser = recipient;
             string adDomene = "";
             string adJmeno = "";
-            adDomene = adUser.Substring(0, adUser.IndexOf('\\'));
+            adDomene = adUser.Substring(0, Math.Max(adUser.IndexOf('\\'), 0));
             adJmeno = adUser.Substring(adUser.LastIndexOf('\\') + 1);
-            if (adDomene != System.Environment.MachineName)
+            if (adDomene.Length > 0 && adDomene != System.Environment.MachineName)
             {
                 DirectoryEntry ldapConnection = new DirectoryEntry("LDAP://" + adDomene);
                 DirectorySearcher searcher = new DirectorySearcher();
@@ -458,7 +470,7 @@ namespace HelpDesk
             // odeslání informačního mailu
             MailMessage email = new MailMessage();
             email.From = new MailAddress(publics.FromMail, publics.FromName);
-            email.To.Add(new MailAddress(mail));
+            if (mail.Length > 0) { email.To.Add(new MailAddress(mail)); }
             email.Subject = publics.MailPrefix+ " - " + predani + " požadavku " + incidentid + ": " + incidentname;
             email.Body = "Uživatel " + Page.User.Identity.Name + " " + vprirane + " požadavek č. " + 
                 incidentid + " - <a href=\"" + HdServer + "detail.aspx?ID=" + incidentid + "\">" + HdServer + "detail.aspx?ID=" + incidentid + "</a>";
@@ -466,7 +478,7 @@ namespace HelpDesk
             SmtpClient smtp = new SmtpClient();
             try
             {
-                smtp.Send(email);
+                if (email.To.Count > 0) { smtp.Send(email); }
             }
             catch (Exception ex)
             {

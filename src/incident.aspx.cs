@@ -62,6 +62,10 @@ namespace HelpDesk
             {
                 litError.Text += "Došlo k chybě (1070056): " + ex.Message.ToString() + "<br />";
             }
+            finally
+            {
+                incConn.Close();
+            }
 
             Literal1.Text = chyba + "Váš komentář: ";
             Literal2.Text = "Příjemce:";
@@ -74,8 +78,8 @@ namespace HelpDesk
         //
         // Pomocne polozky
         //
-        private static string sMail = "";
-        private static string sDisplayName = "";
+        private string sMail { get { return ViewState["sMail"] as string ?? ""; } set { ViewState["sMail"] = value; } }
+        private string sDisplayName = "";
 
         protected void btnSend_Click(object sender, EventArgs e)
         {
@@ -177,6 +181,8 @@ namespace HelpDesk
 
                     foreach (SearchResult resEnt in resultCol)
                     {
+                        sDisplayName = "";
+                        sMail = "žádný e-mail";
                         foreach (string propertyName in resEnt.Properties.PropertyNames)
                         {
                             foreach (string property in resEnt.Properties[propertyName])

@@ -45,7 +45,7 @@ namespace HelpDesk
                     string niceSubject = "";
                     string niceMessage = "";
                     string priority = "";
-                    cat = PreviousPage.cat.SelectedValue.ToString();
+                    cat = PreviousPage.cat.SelectedItem == null ? "" : PreviousPage.cat.SelectedItem.Text;
                     subcat = PreviousPage.subCat.SelectedValue.ToString();
                     niceSubject = PreviousPage.subj.Text;
                     niceMessage = PreviousPage.msg.Text;
@@ -138,9 +138,10 @@ namespace HelpDesk
                     catch (Exception ex)
                     {
                         Literal1.Text += "Došlo k chybě (1020184): " + ex.Message + "<br />";
+                        incidentid = 0;
                     }
 
-                    if (recipient.Length > 0)
+                    if (recipient.Length > 0 && incidentid > 0)
                     {
 
                         // odeslani mailu uzivateli

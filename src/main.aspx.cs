@@ -42,13 +42,14 @@ namespace HelpDesk
                     SqlDataReader read1 = cmd.ExecuteReader();
                     ddlCat.DataSource = read1;
                     ddlCat.DataTextField = "catname";
+                    ddlCat.DataValueField = "catid";
                     ddlCat.DataBind();
                     read1.Close();
 
                     // podkategorie
                     SqlCommand cmd2 = new SqlCommand("SELECT * FROM hd_category WHERE catlevel=@catlevel AND catid=@catid", connect);
                     cmd2.Parameters.AddWithValue("@catlevel", 1);
-                    cmd2.Parameters.AddWithValue("@catid", ddlCat.SelectedIndex);
+                    cmd2.Parameters.AddWithValue("@catid", ddlCat.SelectedValue);
                     ddlSubCat.Items.Clear();
                     SqlDataReader read2 = cmd2.ExecuteReader();
                     ddlSubCat.DataSource = read2;
@@ -71,7 +72,7 @@ namespace HelpDesk
                 connect.Open();
                 SqlCommand cmd3 = new SqlCommand("SELECT * FROM hd_category WHERE catlevel=@catlevel AND catid=@catid", connect);
                 cmd3.Parameters.AddWithValue("@catlevel", 1);
-                cmd3.Parameters.AddWithValue("@catid", ddlCat.SelectedIndex);
+                cmd3.Parameters.AddWithValue("@catid", ddlCat.SelectedValue);
                 ddlSubCat.Items.Clear();
                 ddlSubCat.DataSource = cmd3.ExecuteReader();
                 ddlSubCat.DataTextField = "catname";

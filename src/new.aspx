@@ -15,7 +15,7 @@
     </asp:SqlDataSource>
     <h2><asp:Literal ID="litAttachment" runat="server" Text="Přílohy" /></h2>
     <asp:Repeater ID="rptAttachment" runat="server" DataSourceID="dsAttachments">
-        <ItemTemplate><a href="attachement.aspx?id=<%# Eval("id") %>"><%# Eval("filename") %></a><br /></ItemTemplate>
+        <ItemTemplate><a href="attachement.aspx?id=<%# Eval("id") %>"><%# Server.HtmlEncode(Eval("filename").ToString()) %></a><br /></ItemTemplate>
     </asp:Repeater>
     <asp:SqlDataSource ID="dsAttachments" runat="server" ConnectionString="<%$ ConnectionStrings:HelpDesk %>"
         SelectCommand="SELECT id, filename FROM hd_attachments WHERE incidentid=@incidentid ORDER BY id">

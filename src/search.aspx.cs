@@ -32,16 +32,22 @@ namespace HelpDesk
                 tables += tmp + "hd_comments";
                 where = (where.Length > 0 ? "hd_comments.incidentid=hd_incidents.id AND (" + where + " OR " : "(") + "comment LIKE @text)";
             }
+            if (tables.Length == 0)
+            {
+                connect.Close();
+                return;
+            }
             SqlCommand cmd = new SqlCommand("SELECT * FROM " + tables + " WHERE " + where, connect);
             cmd.Parameters.AddWithValue("@text", "%" + txtString.Text + "%");
             SqlDataReader reader = cmd.ExecuteReader();
 
             while (reader.Read())
             {
-                Literal3.Text += reader.GetValue(1).ToString() + "<br />";
+                Literal3.Text += Server.HtmlEncode(reader.GetValue(1).ToString()) + "<br />";
             }
 
             reader.Close();
+            connect.Close();
         }
 
         protected void btnId_Click(object sender, EventArgs e)

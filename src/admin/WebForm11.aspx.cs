@@ -38,7 +38,7 @@ namespace HelpDesk.admin
             {
                 this.GetCategories();
             }
-            newCatId = lbCat.Items.Count;
+            foreach (ListItem itm in lbCat.Items) { newCatId = Math.Max(newCatId, Convert.ToInt32(itm.Value) + 1); }
         }
 
         protected void btnAdd_Click(object sender, EventArgs e)
@@ -65,13 +65,13 @@ namespace HelpDesk.admin
                 {
                     MyConnection.Open();
                     SqlCommand MyCommand = new SqlCommand("DELETE FROM hd_category WHERE catlevel>0 AND catid=@subcatid", MyConnection);
-                    MyCommand.Parameters.AddWithValue("@subcatid", lbCat.SelectedIndex);
+                    MyCommand.Parameters.AddWithValue("@subcatid", lbCat.SelectedIndex < 0 ? "-1" : lbCat.SelectedValue);
                     MyCommand.ExecuteNonQuery();
                     for (int i = 0; i < lbSubcat.Items.Count; i++)
                     {
                         SqlCommand cmd = new SqlCommand("INSERT INTO hd_category (catname, catlevel, catid) VALUES (@subcatname, 1, @subcatid)", MyConnection);
                         cmd.Parameters.AddWithValue("@subcatname", lbSubcat.Items[i].Text.ToString());
-                        cmd.Parameters.AddWithValue("@subcatid", lbCat.SelectedIndex);
+                        cmd.Parameters.AddWithValue("@subcatid", lbCat.SelectedIndex < 0 ? "-1" : lbCat.SelectedValue);
                         cmd.ExecuteNonQuery();
                     }
                     MyConnection.Close(); 

@@ -25,8 +25,8 @@ namespace HelpDesk.admin
         // pomocné proměnné
         //
         
-        private static string sMail = "";
-        private static string sDisplayName = "";
+        private string sMail { get { return ViewState["sMail"] as string ?? ""; } set { ViewState["sMail"] = value; } }
+        private string sDisplayName = "";
         protected void btnCheck_Click(object sender, EventArgs e)
         {
             //
@@ -62,6 +62,8 @@ namespace HelpDesk.admin
 
                     foreach (SearchResult resEnt in resultCol)
                     {
+                        sDisplayName = "";
+                        sMail = "žádný e-mail";
                         foreach (string propertyName in resEnt.Properties.PropertyNames)
                         {
                             foreach (string property in resEnt.Properties[propertyName])

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -36,7 +37,7 @@ namespace HelpDesk.Tests
             var main = new Browser("localhost\\jan").Get("/main.aspx");
             Assert.Matches("<option[^>]*>Hardware</option>\\s*<option[^>]*>Software</option>", main.Text);
             Assert.Matches("<option[^>]*>Tiskárna</option>\\s*<option[^>]*>Monitor</option>", main.Text);
-            main.Submit("ddlCat", Browser.Fields("ddlCat", "Software"));
+            main.Submit("ddlCat", Browser.Fields("ddlCat", "1"));
             Assert.DoesNotContain("Tiskárna", main.Text);
         }
 
@@ -51,6 +52,12 @@ namespace HelpDesk.Tests
             Assert.Contains(">Tiskárny<", eva.Text);
             eva.Submit("lbCat", Browser.Fields("lbCat", "1")).Submit("btnSubAdd", Browser.Fields("txtSubAdd", "Laser")).Submit("btnSubClear");
             Assert.DoesNotContain("Laser", eva.Html);
+            // A new category takes the id after the highest, and its subcategories are saved under that id, not its position.
+            eva.Submit("btnAdd", Browser.Fields("txtAdd", "Monitory"));
+            Assert.Contains("value=\"2\">Monitory<", eva.Html);
+            eva.Submit("btnCat").Submit("lbCat", Browser.Fields("lbCat", "2")).Submit("btnSubAdd", Browser.Fields("txtSubAdd", "LCD")).Submit("btnSave");
+            Assert.Contains(">LCD<", new Browser("localhost\\eva").Get("/admin/WebForm11.aspx").Submit("lbCat", Browser.Fields("lbCat", "2")).Html);
+            Assert.Contains(">LCD<", new Browser("localhost\\jan").Get("/main.aspx").Submit("ddlCat", Browser.Fields("ddlCat", "2")).Html);
         }
 
         [Fact]
@@ -59,9 +66,25 @@ namespace HelpDesk.Tests
             var eva = new Browser("localhost\\eva").Get("/admin/WebForm13.aspx").Submit("btnCheck", Browser.Fields("txtNames", "a"));
             Assert.Contains(">Jan Novák - jan@example.org<", eva.Text);
             Assert.Contains(">Eva Svobodová - eva@example.org<", eva.Text);
+            Assert.Contains(">Sklad - žádný e-mail<", eva.Text);
             Assert.DoesNotContain("petr@example.org", eva.Html);
-            eva.Submit("lbNames", Browser.Fields("lbNames", "Jan Novák - jan@example.org")).Submit("btnSend");
+            int[] before = Recipients();
+            eva.Submit("lbNames", Browser.Fields("lbNames", "Jan Novák - jan@example.org"));
+            // Another admin picking someone else meanwhile does not change whom this page stores.
+            new Browser("localhost\\eva").Get("/admin/WebForm13.aspx").Submit("btnCheck", Browser.Fields("txtNames", "petr"))
+                .Submit("lbNames", Browser.Fields("lbNames", "Petr Dvořák - petr@example.org"));
+            eva.Submit("btnSend");
             Assert.Contains("Hotovo", eva.Html);
+            Assert.Equal(new[] { before[0] + 1, before[1] }, Recipients());
+        }
+
+        // How many times jan and petr are among the recipients of the close mail of a new request of eva's.
+        static int[] Recipients()
+        {
+            int id = RequestTests.Report("localhost\\eva", "Příjemci");
+            new Browser("localhost\\eva").Get("/detail.aspx?ID=" + id).Submit("btnClose");
+            string to = Regex.Match(Browser.Mails().Single(mail => mail.Contains("uzavřel požadavek č. " + id + " ")), "X-RcptTo: .*").Value;
+            return new[] { Regex.Matches(to, "jan@").Count, Regex.Matches(to, "petr@").Count };
         }
 
         [Fact]

@@ -8,7 +8,7 @@ namespace HelpDesk.Tests
 {
     public class CommentTests
     {
-        const string Jan = "localhost\\jan";
+        const string Jan = "localhost\\jan", Petr = "localhost\\petr";
 
         static Browser CommentPage(int id) => new Browser(Jan).Get("/detail.aspx?ID=" + id).Submit("btnComment");
 
@@ -21,12 +21,13 @@ namespace HelpDesk.Tests
             Assert.Equal("/comment.aspx?ID=" + id, page.Url.PathAndQuery);
             page.Submit("btnAkce", Browser.Fields("txtComment", "První komentář"), "soubor", file);
             Assert.DoesNotContain("chyb", page.Text);
-            CommentPage(id).Submit("btnAkce", Browser.Fields("txtComment", "Druhý komentář"), "soubor", Encoding.ASCII.GetBytes("kratky soubor"));
+            CommentPage(id).Submit("btnAkce", Browser.Fields("txtComment", "Druhý komentář: tlak < 2 bar & teplota > 40"), "soubor", Encoding.ASCII.GetBytes("kratky soubor"));
 
             var detail = new Browser(Jan).Get("/detail.aspx?ID=" + id);
             Assert.Contains("První komentář", detail.Text);
+            Assert.Contains("tlak &lt; 2 bar &amp; teplota &gt; 40", detail.Html);
             Assert.Contains("localhost\\jan: Přidání komentáře", detail.Text);
-            Assert.Contains(Browser.Mails(), mail => mail.Contains("jan@example.org") && mail.Contains("přidal komentář k požadavku č. " + id + " ") && mail.Contains("Druhý komentář"));
+            Assert.Contains(Browser.Mails(), mail => mail.Contains("jan@example.org") && mail.Contains("přidal komentář k požadavku č. " + id + " ") && mail.Contains("tlak &lt; 2 bar &amp; teplota &gt; 40"));
 
             var list = new Browser(Jan).Get("/new.aspx?ID=" + id);
             Assert.Contains("První komentář", list.Text);
@@ -49,6 +50,11 @@ namespace HelpDesk.Tests
             var list = new Browser(Jan).Get("/new.aspx?ID=" + id);
             Assert.DoesNotContain("attachement.aspx", list.Html);
             Assert.Contains("Bez souboru", new Browser(Jan).Get("/detail.aspx?ID=" + id).Text);
+
+            // A comment on a request that no longer exists is refused, and its file is not stored.
+            var missing = new Browser(Jan).Get("/comment.aspx?ID=999999").Submit("btnAkce", Browser.Fields("txtComment", "Ke smazanému"), "soubor", Encoding.ASCII.GetBytes("x"));
+            Assert.Contains("Došlo k chybě", missing.Text);
+            Assert.DoesNotContain("attachement.aspx", new Browser(Jan).Get("/new.aspx?ID=999999").Html);
         }
 
         [Fact]
@@ -57,10 +63,14 @@ namespace HelpDesk.Tests
             int id = RequestTests.Report(Jan, "Odkaz kolegovi");
             var page = new Browser(Jan).Get("/detail.aspx?ID=" + id).Submit("btnSend").Submit("btnCheck", Browser.Fields("txtNames", "nikdo"));
             Assert.DoesNotContain("<option", page.Html);
+            // Another user searching and picking someone else meanwhile does not change where this page sends.
+            var other = new Browser(Petr).Get("/incident.aspx?ID=" + id).Submit("btnCheck", Browser.Fields("txtNames", "a"));
+            Assert.Contains(">Sklad - žádný e-mail<", other.Text);
             page.Submit("btnCheck", Browser.Fields("txtNames", "pet"));
             Assert.Contains("disabled", Regex.Match(page.Html, "<input[^>]*btnSend[^>]*>").Value);
             page.Submit("lbNames", Browser.Fields("lbNames", "Petr Dvořák - petr@example.org"));
             Assert.DoesNotContain("disabled", Regex.Match(page.Html, "<input[^>]*btnSend[^>]*>").Value);
+            other.Submit("lbNames", Browser.Fields("lbNames", "Eva Svobodová - eva@example.org"));
             page.Submit("btnSend", Browser.Fields("txtComment", "Podívej se prosím."));
             Assert.Contains("Hotovo", page.Text);
             Assert.Contains(Browser.Mails(), mail => mail.Contains("X-RcptTo: petr@example.org") && mail.Contains("detail.aspx?ID=" + id + "\"") && WebUtility.HtmlDecode(mail).Contains("Podívej se prosím."));
@@ -71,17 +81,21 @@ namespace HelpDesk.Tests
         public void SearchFindsRequestsAndCommentsByTextAndOpensAnId()
         {
             int id = RequestTests.Report(Jan, "Zaseklý papír " + System.Guid.NewGuid().ToString("N").Substring(0, 6));
-            CommentPage(id).Submit("btnAkce", Browser.Fields("txtComment", "Vyměněn válec"), "soubor", new byte[0]);
+            CommentPage(id).Submit("btnAkce", Browser.Fields("txtComment", "Vyměněn válec & šroub"), "soubor", new byte[0]);
             string subject = Regex.Match(new Browser(Jan).Get("/detail.aspx?ID=" + id).Text, "Zaseklý papír \\w+").Value;
 
             var search = new Browser(Jan).Get("/search.aspx").Submit("btnSearch", Browser.Fields("txtString", subject));
             Assert.Contains(subject + "<br />", search.Text);
             search = new Browser(Jan).Get("/search.aspx").Submit("btnSearch", Browser.Fields("txtString", "válec", "chbInc", null, "chbComments", "on"));
-            Assert.Contains("Vyměněn válec<br />", search.Text);
+            Assert.Contains("lec &amp; šroub<br />", search.Html);
             search = new Browser(Jan).Get("/search.aspx").Submit("btnSearch", Browser.Fields("txtString", "válec", "chbComments", "on"));
             Assert.Contains(subject + "<br />", search.Text);
-            search = new Browser(Jan).Get("/search.aspx").Submit("btnSearch", Browser.Fields("txtString", "nic takového"));
-            Assert.DoesNotContain("<br />\r\n", search.Html.Substring(search.Html.LastIndexOf("btnSearch")));
+            foreach (var nothing in new[] { Browser.Fields("txtString", "nic takového"), Browser.Fields("txtString", "válec", "chbInc", null) })
+            {
+                search = new Browser(Jan).Get("/search.aspx").Submit("btnSearch", nothing);
+                Assert.Equal("/search.aspx", search.Url.AbsolutePath);
+                Assert.DoesNotContain("<br />\r\n", search.Html.Substring(search.Html.LastIndexOf("btnSearch")));
+            }
 
             Assert.Equal("/detail.aspx?ID=" + id, new Browser(Jan).Get("/search.aspx").Submit("btnId", Browser.Fields("txtId", id.ToString())).Url.PathAndQuery);
         }
@@ -92,7 +106,7 @@ namespace HelpDesk.Tests
             Assert.Contains("<h1>Nápověda</h1>", new Browser(Jan).Get("/help.aspx").Text);
             Assert.Contains("Stránka nebyla nalezena.", new Browser(Jan).Get("/neni.aspx").Text);
             Assert.Contains("Přístup k této stránce je zakázán.", new Browser(Jan).Get("/Web.config").Text);
-            var failed = new Browser(Jan).Get("/search.aspx").Submit("btnSearch", Browser.Fields("txtString", "x", "chbInc", null));
+            var failed = new Browser(Jan).Get("/search.aspx").Submit("btnId", Browser.Fields("txtId", "x"));
             Assert.Equal("/WebForm110.aspx", failed.Url.AbsolutePath);
             Assert.Contains("došlo k chybě", failed.Text);
         }

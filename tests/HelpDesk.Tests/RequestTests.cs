@@ -8,7 +8,7 @@ namespace HelpDesk.Tests
     {
         const string Jan = "localhost\\jan", Eva = "localhost\\eva", Petr = "localhost\\petr";
 
-        // Reports a request from main.aspx and returns its ID as last.aspx states it.
+        // Reports a request from main.aspx (in the category of that catid) and returns its ID as last.aspx states it.
         internal static int Report(string user, string subject, string category = null, string priority = "rbPrioritaC")
         {
             var page = new Browser(user).Get("/main.aspx");
@@ -29,7 +29,7 @@ namespace HelpDesk.Tests
         public void ReportedRequestIsStoredListedAndConfirmedByMail()
         {
             AdminTests.SaveCategories(new[] { "Hardware", "Software" }, "Tiskárna");
-            int id = Report(Jan, "Nejde tiskárna", "Software", "rbPrioritaA");
+            int id = Report(Jan, "Nejde tiskárna", "1", "rbPrioritaA"); // Software
 
             var last = new Browser(Jan).Get("/last.aspx");
             Assert.Contains("<a href=\"detail.aspx?ID=" + id + "\">" + id + "</a>", last.Html);
@@ -72,6 +72,7 @@ namespace HelpDesk.Tests
             Assert.True(Enabled(other, "btnComment"));
             Assert.Null(Control(other, "btnClose"));
             Assert.Null(Control(other, "btnGive"));
+            Assert.Contains("Požadavek č. " + id + ": Role", Detail(System.Environment.MachineName + "\\jan", id).Text);
 
             var admin = Detail(Eva, id);
             Assert.Contains("value=\"Převzít požadavek\"", Control(admin, "btnGive"));
@@ -87,13 +88,15 @@ namespace HelpDesk.Tests
             int id = Report(Jan, "Převzetí");
             var eva = Detail(Eva, id).Submit("btnGive");
             Assert.Contains("value=\"Předat požadavek\"", Control(eva, "btnGive"));
-            Assert.Contains(Browser.Mails(), mail => mail.Contains("X-RcptTo: eva@example.org") && mail.Contains("převzal požadavek č. " + id + " "));
 
             eva = Detail(Eva, id);
             Assert.Contains("<td>localhost\\eva</td>", eva.Text);
             Assert.True(Enabled(eva, "ddlPriority"));
             eva.Submit("btnPriority", Browser.Fields("ddlPriority", "E"));
             eva.Submit("btnGive", Browser.Fields("txtGive", Petr));
+            // The mail goes to the solver concerned: none on taking over a request nobody solved, the new one on handing over.
+            Assert.DoesNotContain(Browser.Mails(), mail => mail.Contains("převzal požadavek č. " + id + " "));
+            Assert.Contains(Browser.Mails(), mail => mail.Contains("X-RcptTo: petr@example.org") && mail.Contains("Vám předal požadavek č. " + id + " "));
 
             var detail = Detail(Jan, id);
             Assert.Contains("<td>E</td>", detail.Text);

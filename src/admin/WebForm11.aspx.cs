@@ -64,14 +64,15 @@ namespace HelpDesk.admin
                 using (SqlConnection MyConnection = new SqlConnection(ConfigurationManager.ConnectionStrings["HelpDesk"].ConnectionString))
                 {
                     MyConnection.Open();
+                    string subcatid = lbCat.SelectedIndex < 0 ? "-1" : lbCat.SelectedValue; // catid vybrané kategorie
                     SqlCommand MyCommand = new SqlCommand("DELETE FROM hd_category WHERE catlevel>0 AND catid=@subcatid", MyConnection);
-                    MyCommand.Parameters.AddWithValue("@subcatid", lbCat.SelectedIndex < 0 ? "-1" : lbCat.SelectedValue);
+                    MyCommand.Parameters.AddWithValue("@subcatid", subcatid);
                     MyCommand.ExecuteNonQuery();
                     for (int i = 0; i < lbSubcat.Items.Count; i++)
                     {
                         SqlCommand cmd = new SqlCommand("INSERT INTO hd_category (catname, catlevel, catid) VALUES (@subcatname, 1, @subcatid)", MyConnection);
                         cmd.Parameters.AddWithValue("@subcatname", lbSubcat.Items[i].Text.ToString());
-                        cmd.Parameters.AddWithValue("@subcatid", lbCat.SelectedIndex < 0 ? "-1" : lbCat.SelectedValue);
+                        cmd.Parameters.AddWithValue("@subcatid", subcatid);
                         cmd.ExecuteNonQuery();
                     }
                     MyConnection.Close(); 

@@ -191,7 +191,7 @@ namespace HelpDesk
                 btnGive.Visible = true;
                 txtGive.Visible = true;
                 txtGive.Enabled = false;
-                if (!isResitel) { btnGive.Text = "Převzít požadavek"; }
+                if (!isResitel) { btnGive.Text = GET; }
                 btnPriority.Visible = true;
                 ddlPriority.Visible = true;
                 btnPriority.Enabled = false;
@@ -235,7 +235,7 @@ namespace HelpDesk
                 btnClose.Enabled = true;
                 btnGive.Visible = true;
                 btnGive.Enabled = true;
-                btnGive.Text = "Předat požadavek";
+                btnGive.Text = GIVE;
                 txtGive.Visible = true;
                 txtGive.Enabled = true;
                 btnPriority.Visible = true;
@@ -253,7 +253,7 @@ namespace HelpDesk
                     //** Admin zatím jen přes Převzít požadavek a to, co z toho vyplývá
                     btnGive.Visible = true;
                     btnGive.Enabled = true;
-                    btnGive.Text = "Převzít požadavek";
+                    btnGive.Text = GET;
                 }
             }
         }
@@ -390,7 +390,7 @@ namespace HelpDesk
                 predani = "Převzetí";
                 vprirane = "převzal";
                 recipient = oldResitel;                                     // oldResitel je načten ve Page_Load, na SQLreader5
-                btnGive.Text = "Předat požadavek";
+                btnGive.Text = GIVE;
                 txtGive.Enabled = false;
             }
             else
@@ -401,7 +401,7 @@ namespace HelpDesk
                 predani = "Předání";
                 vprirane = "Vám předal";
                 recipient = txtGive.Text;
-                btnGive.Text = "Převzít požadavek";
+                btnGive.Text = GET;
                 txtGive.Enabled = true;
             }
 

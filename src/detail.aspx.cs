@@ -500,7 +500,6 @@ namespace HelpDesk
             {
                 if (isResitel == true)
                 {
-                    // the update:
                     akceid = 17;                                            // Uzavření požadavku řešitelem
                     akce = "Uzavření požadavku řešitelem";                  // Uzavření požadavku řešitelem
                 }
@@ -518,7 +517,6 @@ namespace HelpDesk
                 btnPriority.Enabled = false;
                 ddlPriority.Enabled = false;
 
-                // and final
                 state = 0;
                 u = "uzavřel";
                 uu = "uzavření";
@@ -545,7 +543,6 @@ namespace HelpDesk
                 btnPriority.Enabled = true;
                 ddlPriority.Enabled = true;
 
-                // and final
                 state = 3;
                 u = "znovuotevřel";
                 uu = "znovuotevření";
@@ -563,10 +560,6 @@ namespace HelpDesk
 
             SqlCommand SQLcmd18 = new SqlCommand("SELECT subject FROM hd_incidents WHERE id=@incidentid", SQLcon17);
             SQLcmd18.Parameters.AddWithValue("@incidentid", incidentid);
-
-
-
-            // ****************  mail notification
 
             try
             {

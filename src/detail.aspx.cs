@@ -379,7 +379,7 @@ namespace HelpDesk
             int akceid = 0;
             string akce = "";
             string predani = "";                                            // Převzetí nebo Předání
-            string vprirane = "";                                           // převzal nebo předal
+            string predal = "";                                             // převzal nebo předal
             string recipient = "";                                          // mail resitele
 
             if (isResitel == false)
@@ -388,7 +388,7 @@ namespace HelpDesk
                 akceid = 13;                                                // Převzetí
                 akce = "Převzetí požadavku uživatelem " + uzivatel;         // Převzetí
                 predani = "Převzetí";
-                vprirane = "převzal";
+                predal = "převzal";
                 recipient = oldResitel;                                     // oldResitel je načten ve Page_Load, na SQLreader5
                 btnGive.Text = GIVE;
                 txtGive.Enabled = false;
@@ -399,7 +399,7 @@ namespace HelpDesk
                 akceid = 12;                                                // Předání
                 akce = "Předání požadavku uživateli " + uzivatel;           // Předání
                 predani = "Předání";
-                vprirane = "Vám předal";
+                predal = "Vám předal";
                 recipient = txtGive.Text;
                 btnGive.Text = GET;
                 txtGive.Enabled = true;
@@ -472,7 +472,7 @@ namespace HelpDesk
             email.From = new MailAddress(publics.FromMail, publics.FromName);
             if (mail.Length > 0) { email.To.Add(new MailAddress(mail)); }
             email.Subject = publics.MailPrefix+ " - " + predani + " požadavku " + incidentid + ": " + incidentname;
-            email.Body = "Uživatel " + Page.User.Identity.Name + " " + vprirane + " požadavek č. " + 
+            email.Body = "Uživatel " + Page.User.Identity.Name + " " + predal + " požadavek č. " + 
                 incidentid + " - <a href=\"" + HdServer + "detail.aspx?ID=" + incidentid + "\">" + HdServer + "detail.aspx?ID=" + incidentid + "</a>";
             email.IsBodyHtml = true;
             SmtpClient smtp = new SmtpClient();
@@ -492,8 +492,8 @@ namespace HelpDesk
             // Uzavření, resp. znovuotevření požadavku
             string akce = "";
             int akceid = 0;
-            string u = "";                                                  // Uzavřel nebo znovuotevřel
-            string uu = "";                                                 // Uzavření nebo znovuotevření
+            string uzavrel = "";                                            // Uzavřel nebo znovuotevřel
+            string uzavreni = "";                                           // Uzavření nebo znovuotevření
             string vstate = "";
 
             if (state > 0)                                                  // 0:uzavřen 1:nahlášen 2:v řešení 3:znovuotevřen
@@ -518,8 +518,8 @@ namespace HelpDesk
                 ddlPriority.Enabled = false;
 
                 state = 0;
-                u = "uzavřel";
-                uu = "uzavření";
+                uzavrel = "uzavřel";
+                uzavreni = "uzavření";
                 vstate = ConfigurationManager.AppSettings["HdState0"];      // Uzavřen
             }
             else
@@ -544,8 +544,8 @@ namespace HelpDesk
                 ddlPriority.Enabled = true;
 
                 state = 3;
-                u = "znovuotevřel";
-                uu = "znovuotevření";
+                uzavrel = "znovuotevřel";
+                uzavreni = "znovuotevření";
                 vstate = ConfigurationManager.AppSettings["HdState3"];      // Znovuotevřen
             }
 
@@ -623,8 +623,8 @@ namespace HelpDesk
             // message to uzivatel
             MailMessage email = new MailMessage();
 
-            email.Subject = "HelpDesk - " + uu + " požadavku " + incidentid + ": " + incidentname;
-            email.Body = "Uživatel " + Page.User.Identity.Name + " " + u + " požadavek č. " + incidentid + " - <a href=\"" + HdServer + "detail.aspx?ID=" + incidentid + "\">" + HdServer + "detail.aspx?ID=" + incidentid + "</a>";
+            email.Subject = "HelpDesk - " + uzavreni + " požadavku " + incidentid + ": " + incidentname;
+            email.Body = "Uživatel " + Page.User.Identity.Name + " " + uzavrel + " požadavek č. " + incidentid + " - <a href=\"" + HdServer + "detail.aspx?ID=" + incidentid + "\">" + HdServer + "detail.aspx?ID=" + incidentid + "</a>";
             email.IsBodyHtml = true;
 
             try

@@ -18,7 +18,7 @@ namespace HelpDesk
             {
                 sc.Open();
                 SqlCommand select = new SqlCommand("SELECT filename, attachment FROM hd_attachments WHERE id=@id", sc);
-                select.Parameters.AddWithValue("@id", Request.QueryString["id"].ToString());
+                select.Parameters.AddWithValue("@id", Request.QueryString["id"]);
                 SqlDataReader reader = select.ExecuteReader();
                 if (reader.Read())
                 {

@@ -62,7 +62,7 @@ namespace HelpDesk
             btnSend.PostBackUrl = "~/incident.aspx?ID=" + incidentid;
             Literal1.Text = "";
 
-            dsHistory.SelectParameters.Add("akceid", ConfigurationManager.AppSettings["HdActionID"].ToString());
+            dsHistory.SelectParameters.Add("akceid", ConfigurationManager.AppSettings["HdActionID"]);
 
             // kontrola, zda jsme ve skupině HD_Admins:
             if (User.IsInRole(ConfigurationManager.AppSettings["HdAdmins"]))

@@ -19,7 +19,7 @@ namespace HelpDesk
             //
             // AKTIVOVANA HLAVNI STRANKA
             //
-            string aktpage = Request.ServerVariables["url"].ToString();
+            string aktpage = Request.ServerVariables["url"];
             aktpage = aktpage.Remove(0, 1);
             aktpage = aktpage.Remove(aktpage.LastIndexOf(".aspx"), 5);
         }

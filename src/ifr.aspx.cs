@@ -58,7 +58,7 @@ namespace HelpDesk
             }
             catch (Exception ex)
             {
-                Response.Write("Došlo k chybě (101041): " + ex.Message.ToString());
+                Response.Write("Došlo k chybě (101041): " + ex.Message);
             }
         }
     }

@@ -60,7 +60,7 @@ namespace HelpDesk
             }
             catch (Exception ex)
             {
-                litError.Text += "Došlo k chybě (1070056): " + ex.Message.ToString() + "<br />";
+                litError.Text += "Došlo k chybě (1070056): " + ex.Message + "<br />";
             }
             finally
             {
@@ -84,7 +84,7 @@ namespace HelpDesk
         protected void btnSend_Click(object sender, EventArgs e)
         {
             string Comment = "";
-            if (txtComment.Text != "") { Comment = "<h4>Komentář uživatele</h4>" + HttpUtility.HtmlEncode(txtComment.Text.ToString()); };
+            if (txtComment.Text != "") { Comment = "<h4>Komentář uživatele</h4>" + HttpUtility.HtmlEncode(txtComment.Text); };
 
             string hdserver = publics.GetHdServer();
             //
@@ -208,7 +208,7 @@ namespace HelpDesk
                 }
                 catch (Exception ex)
                 {
-                    litError.Text = "Došlo k chybě (1070188): " + ex.Message.ToString() + "<br />";
+                    litError.Text = "Došlo k chybě (1070188): " + ex.Message + "<br />";
                 }
             }
             btnSend.Enabled = false;

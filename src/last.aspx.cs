@@ -46,7 +46,7 @@ namespace HelpDesk
                     string niceMessage = "";
                     string priority = "";
                     cat = PreviousPage.cat.SelectedItem == null ? "" : PreviousPage.cat.SelectedItem.Text;
-                    subcat = PreviousPage.subCat.SelectedValue.ToString();
+                    subcat = PreviousPage.subCat.SelectedValue;
                     niceSubject = PreviousPage.subj.Text;
                     niceMessage = PreviousPage.msg.Text;
                     if (PreviousPage.rbA.Checked)

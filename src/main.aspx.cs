@@ -24,11 +24,11 @@ namespace HelpDesk
             litSubject.Text = "Předmět";
             litMessage.Text = "Popis problému";
 
-            rbA.ToolTip = ConfigurationManager.AppSettings["HdPriorityA"].ToString();
-            rbB.ToolTip = ConfigurationManager.AppSettings["HdPriorityB"].ToString();
-            rbC.ToolTip = ConfigurationManager.AppSettings["HdPriorityC"].ToString();
-            rbD.ToolTip = ConfigurationManager.AppSettings["HdPriorityD"].ToString();
-            rbE.ToolTip = ConfigurationManager.AppSettings["HdPriorityE"].ToString();
+            rbA.ToolTip = ConfigurationManager.AppSettings["HdPriorityA"];
+            rbB.ToolTip = ConfigurationManager.AppSettings["HdPriorityB"];
+            rbC.ToolTip = ConfigurationManager.AppSettings["HdPriorityC"];
+            rbD.ToolTip = ConfigurationManager.AppSettings["HdPriorityD"];
+            rbE.ToolTip = ConfigurationManager.AppSettings["HdPriorityE"];
 
             // uvodni ziskani dat z tabulky hd_category a naplneni listboxu
             if (!IsPostBack)

@@ -21,7 +21,7 @@ namespace HelpDesk
             //
             // NACTENI DAT
             //
-            dsMy.ConnectionString = ConfigurationManager.ConnectionStrings["HelpDesk"].ConnectionString.ToString(); ;
+            dsMy.ConnectionString = ConfigurationManager.ConnectionStrings["HelpDesk"].ConnectionString;
             dsMy.SelectCommand = "SELECT [id], [established], [submitter], [priority], [subject], [state], [resitel], [subcat] FROM [hd_incidents] WHERE  ([resitel] = @MyName) OR ([submitter] = @MyName) ORDER BY [id] DESC";
             dsMy.SelectParameters.Add("MyName", MyName);
             dsMy.SelectParameters["MyName"].DefaultValue = MyName;

@@ -14,22 +14,22 @@ namespace HelpDesk
         //
         // NAPLNENI PROMENNEHO PREDMETU ZE SOUBORU WEB.CONFIG, KTERY SE NACHAZI V KOREKNOVEM ADRESARI
         //
-        public static string FromName = ConfigurationManager.AppSettings["HdFromName"].ToString();
+        public static string FromName = ConfigurationManager.AppSettings["HdFromName"];
         //
         // MAIL ODESILATLE
         //
-        public static string FromMail = ConfigurationManager.AppSettings["HdFromMail"].ToString();
+        public static string FromMail = ConfigurationManager.AppSettings["HdFromMail"];
         //
         // PORFIX EMAILU
         //
-        public static string MailPrefix = ConfigurationManager.AppSettings["HdPrefix"].ToString();
+        public static string MailPrefix = ConfigurationManager.AppSettings["HdPrefix"];
 
         //
         // ODESLANI ADRESY
         //
         public static string GetHdServer()
         {
-            string HdServer = ConfigurationManager.AppSettings["HdServer"].ToString();
+            string HdServer = ConfigurationManager.AppSettings["HdServer"];
 
             //
             // ZKONTROLUJE ZDA JE NA KONCI ADRESY ZNAK /

@@ -71,7 +71,7 @@ namespace HelpDesk.admin
                     for (int i = 0; i < lbSubcat.Items.Count; i++)
                     {
                         SqlCommand cmd = new SqlCommand("INSERT INTO hd_category (catname, catlevel, catid) VALUES (@subcatname, 1, @subcatid)", MyConnection);
-                        cmd.Parameters.AddWithValue("@subcatname", lbSubcat.Items[i].Text.ToString());
+                        cmd.Parameters.AddWithValue("@subcatname", lbSubcat.Items[i].Text);
                         cmd.Parameters.AddWithValue("@subcatid", subcatid);
                         cmd.ExecuteNonQuery();
                     }
@@ -115,7 +115,7 @@ namespace HelpDesk.admin
                 for (int i = 0; i < lbCat.Items.Count; i++)
                 {
                         SqlCommand cmd = new SqlCommand("INSERT INTO hd_category (catname, catlevel, catid) VALUES (@catname, 0, @catid)", MyConnection);
-                        cmd.Parameters.AddWithValue("@catname", lbCat.Items[i].Text.ToString());
+                        cmd.Parameters.AddWithValue("@catname", lbCat.Items[i].Text);
                         cmd.Parameters.AddWithValue("@catid", lbCat.Items[i].Value);         
                     cmd.ExecuteNonQuery();
                 }

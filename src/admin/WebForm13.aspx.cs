@@ -89,7 +89,7 @@ namespace HelpDesk.admin
                 }
                 catch (Exception ex)
                 {
-                    Literal1.Text += "Došlo k chybě: " + ex.Message.ToString();
+                    Literal1.Text += "Došlo k chybě: " + ex.Message;
                 }
             }
             btnSend.Enabled = false;

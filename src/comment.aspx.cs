@@ -89,7 +89,6 @@ namespace HelpDesk
 
                     // filename extension
                     string filename = soubor.PostedFile.FileName;
-                    string extension = Path.GetExtension(filename);
                     string fname = Path.GetFileName(filename);
 
                     // pridej content-type
@@ -169,18 +168,13 @@ namespace HelpDesk
             // odeslani mailu
             MailMessage mailmsg = new MailMessage();
             
-            string m_mail = ConfigurationManager.AppSettings["HdFromMail"];
-            string m_name = ConfigurationManager.AppSettings["HdFromName"];
-            string m_prefix = ConfigurationManager.AppSettings["HdPrefix"];
             string m_text = "";
             if (txtComment.Text.Length > 0)
             {
                 m_text = Server.HtmlEncode(txtComment.Text);
             }
 
-            MailAddress mailfrom = new MailAddress(m_mail, m_name);
-
-            mailmsg.From = mailfrom;
+            mailmsg.From = new MailAddress(publics.FromMail, publics.FromName);
             mailmsg.Subject = "HelpDesk - přidání komentáře k požadavku " + incidentid + ": " + mailsubject;
             mailmsg.Body = 
                 "Uživatel " + this.Page.User.Identity.Name + " přidal komentář k požadavku č. " + incidentid + " - " +

@@ -146,14 +146,8 @@ namespace HelpDesk
 
                         // odeslani mailu uzivateli
                         MailMessage mailmsg1 = new MailMessage();
-                        string a_mail = publics.FromMail;
-                        string a_name = publics.FromName;
-                        string a_prefix = publics.MailPrefix;
-
-                        MailAddress mailfrom1 = new MailAddress(a_mail, a_name);
-
-                        mailmsg1.From = mailfrom1;
-                        mailmsg1.Subject = a_prefix + " - založení požadavku " + incidentid + ": " + niceSubject;
+                        mailmsg1.From = new MailAddress(publics.FromMail, publics.FromName);
+                        mailmsg1.Subject = publics.MailPrefix + " - založení požadavku " + incidentid + ": " + niceSubject;
                         mailmsg1.Body = "Váš požadavek byl přijat pod č. " + incidentid + " - <a href=\"" + serverUri + "detail.aspx?ID=" + incidentid + "\">" + serverUri + "detail.aspx?ID=" + incidentid + "</a>";
                         mailmsg1.IsBodyHtml = true;
                         mailmsg1.To.Add(new MailAddress(recipient));

@@ -37,13 +37,6 @@ namespace HelpDesk.admin
         }
         protected void btnSend_Click(object sender, EventArgs e)
         {
-            string odCas = "";
-
-            if (txtTo.Text.Length > 0)
-            { odCas = txtTo.Text; }
-            else
-            { odCas = "NULL"; }
-
             SqlConnection conn = new SqlConnection(
                     ConfigurationManager.ConnectionStrings["HelpDesk"].ConnectionString);
             SqlCommand cmd = new SqlCommand(

@@ -124,27 +124,27 @@ namespace HelpDesk
             //
             // ZAPISOVANI HISTORIE
             //
-            SqlConnection waitConn = new SqlConnection(
+            SqlConnection historyConn = new SqlConnection(
                                     ConfigurationManager.ConnectionStrings["HelpDesk"].ConnectionString);
-            SqlCommand waitCmd = new SqlCommand(
+            SqlCommand historyCmd = new SqlCommand(
                     "INSERT INTO hd_history (cas, incidentid, name, akceid, akce)"
-                    + "VALUES (GETDATE(), @incidentid, @name, @akceid, @akce)", waitConn);
+                    + "VALUES (GETDATE(), @incidentid, @name, @akceid, @akce)", historyConn);
             string akce = "Odeslání odkazu na požadavek";
 
-            waitCmd.Parameters.AddWithValue("@incidentid", incidentid);
-            waitCmd.Parameters.AddWithValue("@name", Page.User.Identity.Name);
-            waitCmd.Parameters.AddWithValue("@akceid", 22);
-            waitCmd.Parameters.AddWithValue("@akce", akce);
+            historyCmd.Parameters.AddWithValue("@incidentid", incidentid);
+            historyCmd.Parameters.AddWithValue("@name", Page.User.Identity.Name);
+            historyCmd.Parameters.AddWithValue("@akceid", 22);
+            historyCmd.Parameters.AddWithValue("@akce", akce);
             try
             {
-                waitConn.Open();
-                waitCmd.ExecuteNonQuery();
-                waitConn.Close();
+                historyConn.Open();
+                historyCmd.ExecuteNonQuery();
+                historyConn.Close();
                 Literal1.Text = "Hotovo";
             }
-            catch (Exception waiterr)
+            catch (Exception ex)
             {
-                litError.Text = "Došlo k chybě (1070124): " + waiterr.Message + "<br />";
+                litError.Text = "Došlo k chybě (1070124): " + ex.Message + "<br />";
             }
         }
         protected void btnCheck_Click(object sender, EventArgs e)

@@ -109,17 +109,17 @@ namespace HelpDesk.admin
             //
             // ULOZENI PRIJEMCE
             //
-            SqlConnection incueConn = new SqlConnection(
+            SqlConnection recipientConn = new SqlConnection(
                     ConfigurationManager.ConnectionStrings["HelpDesk"].ConnectionString);
-            SqlCommand incueCmd = new SqlCommand(
+            SqlCommand recipientCmd = new SqlCommand(
                   "INSERT INTO hd_recipients (incidentid, recipient)"
-                + "VALUES (0, @recipient)", incueConn);
-            incueCmd.Parameters.AddWithValue("@recipient", sMail);
+                + "VALUES (0, @recipient)", recipientConn);
+            recipientCmd.Parameters.AddWithValue("@recipient", sMail);
             try
             {
-                incueConn.Open();
-                incueCmd.ExecuteNonQuery();
-                incueConn.Close();
+                recipientConn.Open();
+                recipientCmd.ExecuteNonQuery();
+                recipientConn.Close();
                 Literal1.Text = "Hotovo";
             }
             catch

@@ -215,12 +215,12 @@ namespace HelpDesk
         }
         protected void lbNames_SelectedIndexChanged(object sender, EventArgs e)
         {
-            string selectOON = lbNames.SelectedItem.ToString();
-            string aLoginName = selectOON.Substring(0, selectOON.IndexOf(" - "));
-            sMail = selectOON.Substring(selectOON.LastIndexOf(" - ") + 3);
+            string selectedText = lbNames.SelectedItem.ToString();
+            string displayName = selectedText.Substring(0, selectedText.IndexOf(" - "));
+            sMail = selectedText.Substring(selectedText.LastIndexOf(" - ") + 3);
             if (sMail != "žádný e-mail") { btnSend.Enabled = true; }
             else { btnSend.Enabled = false; }
-            txtAddress.Text = aLoginName;
+            txtAddress.Text = displayName;
         }
     }
 }

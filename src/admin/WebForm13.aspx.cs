@@ -96,13 +96,13 @@ namespace HelpDesk.admin
         }
         protected void lbNames_SelectedIndexChanged(object sender, EventArgs e)
         {
-            string selectOON = lbNames.SelectedItem.ToString();
-            string aLoginName = selectOON.Substring(0, selectOON.IndexOf(" - "));
-            string userMail = selectOON.Substring(selectOON.LastIndexOf(" - ") + 3);
+            string selectedText = lbNames.SelectedItem.ToString();
+            string displayName = selectedText.Substring(0, selectedText.IndexOf(" - "));
+            string userMail = selectedText.Substring(selectedText.LastIndexOf(" - ") + 3);
             sMail = userMail;
             if (userMail != "žádný e-mail") { btnSend.Enabled = true; }
             else { btnSend.Enabled = false; }
-            txtAddress.Text = aLoginName;
+            txtAddress.Text = displayName;
         }
         protected void btnSend_Click(object sender, EventArgs e)
         {

@@ -201,8 +201,8 @@ namespace HelpDesk
 
                 if (mailmsg.To.Count > 0)
                 {
-                    SmtpClient sc5 = new SmtpClient();
-                    sc5.Send(mailmsg);
+                    SmtpClient smtp = new SmtpClient();
+                    smtp.Send(mailmsg);
                 }
             }
             catch (Exception ex)

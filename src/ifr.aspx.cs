@@ -33,14 +33,14 @@ namespace HelpDesk
 
                 while (nReader.Read())
                 {
-                    string hodnota1 = "";
+                    string validTo = "";
                     if (nReader.GetValue(4) == System.DBNull.Value)
                     {
-                        hodnota1 = "N/A";
+                        validTo = "N/A";
                     }
                     else
                     {
-                        hodnota1 = nReader.GetValue(4).ToString();
+                        validTo = nReader.GetValue(4).ToString();
                     }
                     litNews.Text = litNews.Text
                         + "<p><b>"
@@ -48,7 +48,7 @@ namespace HelpDesk
                         + "</b> ("
                         + HttpUtility.HtmlEncode(nReader.GetValue(3).ToString())
                         + " - "
-                        + HttpUtility.HtmlEncode(hodnota1)
+                        + HttpUtility.HtmlEncode(validTo)
                         + ")<br />"
                         + HttpUtility.HtmlEncode(nReader.GetValue(2).ToString())
                         + "</p>";

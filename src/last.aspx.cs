@@ -25,12 +25,12 @@ namespace HelpDesk
 
             // smazani pozadavku starsich nez 1 den
             SqlConnection sc2 = new SqlConnection(ConfigurationManager.ConnectionStrings["HelpDesk"].ConnectionString);
-            SqlCommand cb2 = new SqlCommand("DELETE FROM hd_incidents WHERE established < @vcera", sc2);
-            cb2.Parameters.AddWithValue("@vcera", DateTime.Now.AddDays(-1));
+            SqlCommand deleteCmd = new SqlCommand("DELETE FROM hd_incidents WHERE established < @vcera", sc2);
+            deleteCmd.Parameters.AddWithValue("@vcera", DateTime.Now.AddDays(-1));
             try
             {
                 sc2.Open();
-                cb2.ExecuteNonQuery();
+                deleteCmd.ExecuteNonQuery();
                 sc2.Close();
             }
             catch { }
@@ -152,10 +152,10 @@ namespace HelpDesk
                         mailmsg1.IsBodyHtml = true;
                         mailmsg1.To.Add(new MailAddress(recipient));
 
-                        SmtpClient sc4 = new SmtpClient();
+                        SmtpClient smtp = new SmtpClient();
                         try
                         {
-                            sc4.Send(mailmsg1);
+                            smtp.Send(mailmsg1);
                         }
                         catch (Exception ex)
                         {

@@ -87,7 +87,7 @@ namespace HelpDesk
                     param.Value = data;
                     cmd.Parameters.Add(param);
 
-                    // filename extension
+                    // filename
                     string filename = soubor.PostedFile.FileName;
                     string fname = Path.GetFileName(filename);
 
